@@ -51,7 +51,9 @@ namespace Mach4Logger_Application
             // Setup and start a new server to receive packets from a running instance of Mach4
             try
             {
-                serverObject = new UdpClient(34056);
+                // Take the port alone: Mono would otherwise let a second logger share it
+                serverObject = new UdpClient() { ExclusiveAddressUse = true };
+                serverObject.Client.Bind(new IPEndPoint(IPAddress.Any, 34056));
                 bServerRunning = true;
                 clientThread = new Thread(ServerProc);
                 clientThread.IsBackground = true;
@@ -159,7 +161,7 @@ namespace Mach4Logger_Application
 
                     logOptions.CopyTo(returnPacket, 2);
 
-                    serverObject.Send(returnPacket, 2, srcEndpoint);
+                    serverObject.Send(returnPacket, returnPacket.Length, srcEndpoint);
                 }
             }
 
