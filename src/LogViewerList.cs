@@ -69,7 +69,7 @@ namespace Mach4Logger_Application
 
             if (m.Msg == MOUSEWHEEL || m.Msg == WM_VSCROLL || (m.Msg == KEYDOWN && (m.WParam == (IntPtr)0x28 || m.WParam == (IntPtr)0x23)))
             {
-                OnScroll(new ScrollEventArgs((ScrollEventType)(m.WParam.ToInt32() & 0xFFFF), m.WParam.ToInt32() >> 16));
+                OnScroll(new ScrollEventArgs((ScrollEventType)((int)m.WParam.ToInt64() & 0xFFFF), (int)m.WParam.ToInt64() >> 16));
             }
         }
 
@@ -135,12 +135,15 @@ namespace Mach4Logger_Application
 
             UpdateListBoxItems();
 
-            for (int i = 0; i < displaySize; i++)
+            lock (logRef.logEntries)
             {
-                if (i + index < logRef.logEntries.Count)
-                    Items[i] = logRef.logEntries[i + index].ToString();
-                else
-                    Items[i] = "";
+                for (int i = 0; i < displaySize; i++)
+                {
+                    if (i + index < logRef.logEntries.Count)
+                        Items[i] = logRef.logEntries[i + index].ToString();
+                    else
+                        Items[i] = "";
+                }
             }
 
             this.ResumeLayout();

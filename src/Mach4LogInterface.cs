@@ -106,12 +106,12 @@ namespace Mach4Logger_Application
                     {
                         if ((int)logEntry.eventID < numFilters && filter[(int)logEntry.eventID])
                         {
-                            logEntries.Add(logEntry);
+                            lock (logEntries) logEntries.Add(logEntry);
                         }
                     }
                     else
                     {
-                        logEntries.Add(logEntry);
+                        lock (logEntries) logEntries.Add(logEntry);
                     }
                 }
             }
@@ -129,7 +129,7 @@ namespace Mach4Logger_Application
         /// </summary>
         public void ClearData()
         {
-            logEntries.Clear();
+            lock (logEntries) logEntries.Clear();
             logUpdated();
         }
 
@@ -172,12 +172,12 @@ namespace Mach4Logger_Application
             {
                 if ((int)entry.eventID < filter.Length && filter[(int)entry.eventID])
                 {
-                    logEntries.Add(entry);
+                    lock (logEntries) logEntries.Add(entry);
                 }
             }
             else
             {
-                logEntries.Add(entry);
+                lock (logEntries) logEntries.Add(entry);
             }            
 
             //Invoke notification action
@@ -202,9 +202,13 @@ namespace Mach4Logger_Application
                     ProcessIncomingRequest(receivedMsg, ref srcEndpoint);
                 }
             }
-            catch (Exception)
+            catch (ThreadAbortException)
             {
-                //Do nothing
+                // The program is closing
+            }
+            catch (Exception e)
+            {
+                MessageBox.Show("Log server stopped\n" + e.Message);
             }
 
             Console.WriteLine("Server stopped...");

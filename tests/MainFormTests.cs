@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using Xunit;
 using static Mach4Logger_Application.Packets;
 
@@ -71,6 +72,25 @@ namespace Mach4Logger_Application
                 byte[] plain = Packet(1, LOG_EVENTS.LOG_PLUGIN_VERSION, 2500);
                 mach4.Send(plain, plain.Length);
                 Assert.True(WaitFor(() => ((string)form.logViewerList.Items[1]).StartsWith("002.500000 ----- LOG_PLUGIN_VERSION")));
+
+                // Packets keep arriving while the log is cleared: no entry is left null, and the server runs on.
+                // The form's redraws are held back meanwhile, or their backlog takes minutes to work off.
+                Action logUpdated = form.logInterface.logUpdated;
+                form.logInterface.logUpdated = () => { };
+                bool bFlooding = true;
+                Thread flood = new Thread(() => { while (bFlooding) mach4.Send(plain, plain.Length); });
+                flood.Start();
+                int nullEntries = 0;
+                for (DateTime end = DateTime.Now.AddSeconds(1); DateTime.Now < end; form.logInterface.ClearData())
+                    lock (form.logInterface.logEntries) nullEntries += form.logInterface.logEntries.Count(entry => entry == null);
+                bFlooding = false;
+                flood.Join();
+                Assert.Equal(0, nullEntries);
+                Thread.Sleep(500);
+                form.logInterface.logUpdated = logUpdated;
+                form.logInterface.ClearData();
+                mach4.Send(plain, plain.Length);
+                Assert.True(WaitFor(() => form.logInterface.logEntries.Count == 1));
 
                 Mach4LogInterface secondLogger = new Mach4LogInterface() { logUpdated = () => { } };
                 Assert.False(secondLogger.StartServer());
