@@ -43,8 +43,8 @@ namespace Mach4Logger_Application
         {
             try
             {
-                long tickCount = (BitConverter.ToInt64(logData, 8));
-                double timestamp = ((double)tickCount) / (double)tickFreq;
+                long tickCount = BitConverter.ToInt64(logData, 8);
+                double timestamp = (double)tickCount / tickFreq;
                 switch (logData[0])
                 {
                     case 0:
@@ -85,7 +85,7 @@ namespace Mach4Logger_Application
                                 decoded_data[i] = logData[24 + i];
                                 if ((decoded_data[i] & 0x80) > 0)
                                 {
-                                    decoded_data[i] = -(int)(decoded_data[i] & 0x7F);
+                                    decoded_data[i] = -(decoded_data[i] & 0x7F);
                                 }
                             }
                         }
@@ -96,13 +96,13 @@ namespace Mach4Logger_Application
                                 decoded_data[i] = BitConverter.ToUInt16(logData, 24 + 2 * i);
                                 if((decoded_data[i] & 0x8000) > 0)
                                 {
-                                    decoded_data[i] = -(int)(decoded_data[i] & 0x7FFF);
+                                    decoded_data[i] = -(decoded_data[i] & 0x7FFF);
                                 }
                             }
                         }
                         string dataString = "";
                         for (int i = 0; i < countActiveChannels; i++)
-                            dataString += (string)(decoded_data[i].ToString() + " ");
+                            dataString += decoded_data[i].ToString() + " ";
 
                         string s2 = GetTimestampString(timestamp) + " " + threadID2.ToString("d5") + " " + ((LOG_EVENTS)logData[1]).ToString();
                         return s2 + " " + dataString;

@@ -67,7 +67,7 @@ namespace Mach4Logger_Application
         {
             base.WndProc(ref m);
 
-            if (m.Msg == MOUSEWHEEL || m.Msg == WM_VSCROLL || (m.Msg == KEYDOWN && (m.WParam == (IntPtr)0x28 || m.WParam == (IntPtr)0x23)))
+            if (m.Msg == MOUSEWHEEL || m.Msg == WM_VSCROLL || (m.Msg == KEYDOWN && (m.WParam == (IntPtr)Keys.Down || m.WParam == (IntPtr)Keys.End)))
             {
                 OnScroll(new ScrollEventArgs((ScrollEventType)((int)m.WParam.ToInt64() & 0xFFFF), (int)m.WParam.ToInt64() >> 16));
             }
