@@ -1,6 +1,3 @@
-using System.Windows.Forms;
-
-
 namespace Mach4Logger_Application
 {
     /// <summary>
